@@ -118,12 +118,12 @@ public class FallingWordsTests
         Assert.Contains("Your score: " + last.Groups[1].Value + " ", screen);
         Assert.Contains("Your level: " + last.Groups[2].Value + " ", screen);
 
-        // the word one row above the catcher fell there from the row before
+        // the code's collision rule is met on the last frame only, by a word that fell there from the row before
         string[] lines = played.Split('\n');
-        int[] catchers = Enumerable.Range(0, lines.Length).Where(i => lines[i].Contains("<__>")).ToArray();
-        string above = lines[catchers[^1] - 1];
-        Assert.Matches(@"\S", above);
-        Assert.Equal(lines[catchers[^2] - 2], above);
+        int[] catchers = Enumerable.Range(1, lines.Length - 1).Where(i => lines[i].Contains("<__>")).ToArray();
+        var hits = catchers.Select(i => Math.Abs(70 - lines[i - 1].TrimStart().Length) - Math.Abs(70 - lines[i].TrimStart().Length)).Select(gap => gap >= 1 && gap <= 3).ToList();
+        Assert.Equal(hits.Count - 1, hits.IndexOf(true));
+        Assert.Equal(lines[catchers[^2] - 2], lines[catchers[^1] - 1]);
 
         game.Send("no\n");
         game.WaitFor("Thanks! I wish you nice day!");
