@@ -163,7 +163,7 @@ public class FallingWordsTests
             Assert.Equal(new[] { 35, 38, 41, 44, 47, 50, 53, 56, 59, 62, 65, 68, 69 }, CatcherColumns(game.Screen.Substring(from, end.Index - from)));
             if (end.Value != Prompt)
             {
-                Assert.Contains("Score: 49 Level: 0\n", game.Screen);
+                Assert.Contains("Score: 49 Level: 0\n", game.Screen.Substring(from));
                 Assert.Equal("Score: 50 Level: 1", end.Value);
                 return;
             }
