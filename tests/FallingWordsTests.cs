@@ -56,10 +56,11 @@ public class FallingWordsTests
 
         public Match WaitFor(string pattern, int from = 0)
         {
+            var regex = new Regex(pattern);
             var watch = Stopwatch.StartNew();
             while (true)
             {
-                Match match = new Regex(pattern).Match(Screen, from);
+                Match match = regex.Match(Screen, from);
                 if (match.Success)
                 {
                     return match;
