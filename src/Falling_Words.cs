@@ -4,7 +4,7 @@ using System.Threading;
 class FallingRocks
 {
    
-    static void ProgramName(UInt16 score, byte level)//prints the game over screen
+    static void ShowGameOver(UInt16 score, byte level)//prints the game over screen
     {
         string borders = new string('-', 55);
         string gameOver = "GAME OVER \n \n";
@@ -210,7 +210,7 @@ class FallingRocks
             Console.WriteLine("{0}{4}{5}{5}{2}{3} Level: {1}{4}{0}", borders, level, score, score2, breakRow, subBorders);// header
         }
         Console.Clear();
-        ProgramName(score2, level);//showing the game over screen
+        ShowGameOver(score2, level);//showing the game over screen
         StartAgainQuestion();//adding starting again
     }
 }
