@@ -42,10 +42,10 @@ class FallingRocks
         string breakRow = "\n";//Declare a break row
         string subBorders = "\t";//make a sub border at the top
         Random randomWord = new Random();//random generator for words and colors
-        string score = "Score: ";//score label
+        string scoreLabel = "Score: ";//score label
         int coloumnsLength = 70;//make a row length
         int rowsLength = 20;//make a coloumn length
-        UInt16 score2 = 0;//counting the number of rows
+        UInt16 score = 0;//counting the number of rows
         byte level = 0;//Declaration of the level
         byte speedGame = 180;//declaring game speed
         bool restartGame = true;//restart of the game
@@ -197,9 +197,9 @@ class FallingRocks
             Thread.Sleep(speedGame);
             Console.Clear();
 
-            score2++;
+            score++;
 
-            if (score2 % 50 == 0)//increasing game speed
+            if (score % 50 == 0)//increasing game speed
             {
                 level++;
                 speedGame = (byte)(speedGame - 5);
@@ -207,10 +207,10 @@ class FallingRocks
             }
 
 
-            Console.WriteLine("{0}{4}{5}{5}{2}{3} Level: {1}{4}{0}", borders, level, score, score2, breakRow, subBorders);// header
+            Console.WriteLine("{0}{4}{5}{5}{2}{3} Level: {1}{4}{0}", borders, level, scoreLabel, score, breakRow, subBorders);// header
         }
         Console.Clear();
-        ShowGameOver(score2, level);//showing the game over screen
+        ShowGameOver(score, level);//showing the game over screen
         StartAgainQuestion();//adding starting again
     }
 }
