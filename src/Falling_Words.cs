@@ -54,12 +54,12 @@ class FallingRocks
         string[] words = new string[] { "if", "HTML", "Java", "for", "C#", "else", "switch", "PHP", "C++", "while", "CSS", "JS" };
 
         //Falling words//
-        string[] array = new string[rowsLength];//making a array
-        int[] array2 = new int[rowsLength];//making a array for the colors
+        string[] rows = new string[rowsLength];//making a array
+        int[] rowColors = new int[rowsLength];//making a array for the colors
 
         int middleColoumn = coloumnsLength / 2;
         int middleRow = coloumnsLength / 2;
-        array[rowsLength - 1] = new string(' ', middleColoumn) + "(0)" + new string(' ', middleRow);
+        rows[rowsLength - 1] = new string(' ', middleColoumn) + "(0)" + new string(' ', middleRow);
 
         while (restartGame)
         {
@@ -71,9 +71,9 @@ class FallingRocks
             string start = new string(' ', spaceBetSecond);
             string end = new string(' ', spaceBetAll);
             string finalObed = start + fallingWords + end;
-            array[0] = finalObed;
+            rows[0] = finalObed;
             int randomConsoleColors = randomWord.Next(12);
-            array2[0] = randomConsoleColors;
+            rowColors[0] = randomConsoleColors;
 
             //Moving through the middle colomn//
             if (Console.KeyAvailable)
@@ -119,20 +119,20 @@ class FallingRocks
                     }
                 }
             }
-            array[rowsLength - 1] = new string(' ', middleColoumn) + "<__>" + new string(' ', middleRow);
+            rows[rowsLength - 1] = new string(' ', middleColoumn) + "<__>" + new string(' ', middleRow);
 
 
             //Moving words from the top down//
-            for (int i = array.Length - 2; i >= 1; i--)
+            for (int i = rows.Length - 2; i >= 1; i--)
             {
-                array[i] = array[i - 1];
-                array2[i] = array2[i - 1];
+                rows[i] = rows[i - 1];
+                rowColors[i] = rowColors[i - 1];
             }
 
             //Printing the rows with their colors//
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
-                switch (array2[i])
+                switch (rowColors[i])
                 {
                     case 1:
                         Console.ForegroundColor = ConsoleColor.Blue;
@@ -174,12 +174,12 @@ class FallingRocks
                         Console.ForegroundColor = ConsoleColor.White;
                         break;
                 }
-                Console.WriteLine(array[i]);
+                Console.WriteLine(rows[i]);
             }
 
             //checking the word above the catcher
-            string falledWords = array[rowsLength - 2];
-            string forMiddle = array[rowsLength - 1];
+            string falledWords = rows[rowsLength - 2];
+            string forMiddle = rows[rowsLength - 1];
 
             if (falledWords == null)
             {
@@ -187,7 +187,7 @@ class FallingRocks
             }
 
             int spaceBetweenFalled = Math.Abs(coloumnsLength - falledWords.TrimStart(new char[0]).Length);
-            int spaceBetweenMiddle = Math.Abs(coloumnsLength - array[rowsLength - 1].TrimStart(new char[0]).Length);
+            int spaceBetweenMiddle = Math.Abs(coloumnsLength - rows[rowsLength - 1].TrimStart(new char[0]).Length);
 
             if (spaceBetweenMiddle + 1 == spaceBetweenFalled || spaceBetweenMiddle + 3 == spaceBetweenFalled || spaceBetweenMiddle + 2 == spaceBetweenFalled)//checking for a collision
             {
