@@ -70,8 +70,8 @@ class FallingRocks
             string fallingWords = words[randomWords];
             string start = new string(' ', spaceBetSecond);
             string end = new string(' ', spaceBetAll);
-            string finalObed = start + fallingWords + end;
-            rows[0] = finalObed;
+            string wordRow = start + fallingWords + end;
+            rows[0] = wordRow;
             int randomConsoleColors = randomWord.Next(12);
             rowColors[0] = randomConsoleColors;
 
