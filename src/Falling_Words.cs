@@ -179,15 +179,14 @@ class FallingRocks
 
             //checking the word above the catcher
             string falledWords = rows[rowsLength - 2];
-            string forMiddle = rows[rowsLength - 1];
 
             if (falledWords == null)
             {
                 falledWords = "";
             }
 
-            int spaceBetweenFalled = Math.Abs(coloumnsLength - falledWords.TrimStart(new char[0]).Length);
-            int spaceBetweenMiddle = Math.Abs(coloumnsLength - rows[rowsLength - 1].TrimStart(new char[0]).Length);
+            int spaceBetweenFalled = Math.Abs(coloumnsLength - falledWords.TrimStart().Length);
+            int spaceBetweenMiddle = Math.Abs(coloumnsLength - rows[rowsLength - 1].TrimStart().Length);
 
             if (spaceBetweenMiddle + 1 == spaceBetweenFalled || spaceBetweenMiddle + 3 == spaceBetweenFalled || spaceBetweenMiddle + 2 == spaceBetweenFalled)//checking for a collision
             {
@@ -202,7 +201,7 @@ class FallingRocks
             if (score % 50 == 0)//increasing game speed
             {
                 level++;
-                speedGame = (byte)(speedGame - 5);
+                speedGame -= 5;
                 // one level+ speed
             }
 
